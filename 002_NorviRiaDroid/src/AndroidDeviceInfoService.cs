@@ -1,0 +1,17 @@
+using Android.App;
+using Android.OS;
+using Android.Provider;
+using NorviRia.Services;
+
+namespace NorviRia.Droid
+{
+    public class AndroidDeviceInfoService : IDeviceInfoService
+    {
+        public string GetUniqueIdentifier()
+        {
+            // Android ID persists across app restarts, giving callers a stable per-device key.
+            string identifier = Settings.Secure.GetString(Application.Context.ContentResolver, Settings.Secure.AndroidId);
+            return identifier;
+        }
+    }
+}
