@@ -3,6 +3,8 @@ using Android.OS;
 using Android.Provider;
 using NorviRia.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(NorviRia.Droid.AndroidDeviceInfoService))]
+
 namespace NorviRia.Droid
 {
     public class AndroidDeviceInfoService : IDeviceInfoService

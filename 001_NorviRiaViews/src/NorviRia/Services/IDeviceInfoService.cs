@@ -1,0 +1,7 @@
+namespace NorviRia.Services
+{
+    public interface IDeviceInfoService
+    {
+        string GetUniqueIdentifier();
+    }
+}
