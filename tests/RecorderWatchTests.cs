@@ -45,24 +45,24 @@ namespace NorviRia.Tests
         }
 
         [Fact]
-        public void RecorderList_IsKeptOnceLoaded()
+        public async System.Threading.Tasks.Task RecorderList_IsKeptOnceLoaded()
         {
             Launch();
-            var recorders = RecorderDataSingleton.Instance.GetAndroidRecorderDataAsync().Result;
+            var recorders = await RecorderDataSingleton.Instance.GetAndroidRecorderDataAsync();
             Common.MyPath.CourseServerUrl = DeadServerUrl;
 
             Assert.Contains(recorders, r => r.Name == "com.hecorat.screenrecorder.free");
-            Assert.Same(recorders, RecorderDataSingleton.Instance.GetAndroidRecorderDataAsync().Result);
+            Assert.Same(recorders, await RecorderDataSingleton.Instance.GetAndroidRecorderDataAsync());
         }
 
         [Fact]
-        public void CourseHandler_NoServer_GivesNoListAndAFailureMessage()
+        public async System.Threading.Tasks.Task CourseHandler_NoServer_GivesNoListAndAFailureMessage()
         {
             Common.MyPath.CourseServerUrl = DeadServerUrl;
 
-            Assert.False(CourseHandler.IsInternetAvailable().Result);
-            Assert.Null(CourseHandler.GetAndroidRecorderName().Result);
-            var result = CourseHandler.GetCourseUseLicense("KEY-42", "device").Result;
+            Assert.False(await CourseHandler.IsInternetAvailable());
+            Assert.Null(await CourseHandler.GetAndroidRecorderName());
+            var result = await CourseHandler.GetCourseUseLicense("KEY-42", "device");
             Assert.Null(result.Data);
             Assert.Equal("ارتباط با سرور دوره برقرار نشد دوباره اقدام کنید", result.Message);
         }
