@@ -28,7 +28,7 @@ namespace NorviRia.Services
                     return true;
                 }
             }
-            catch (HttpRequestException)
+            catch (Exception)
             {
                 return false;
             }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using NorviRia.Services;
 using NorviRia.Views;
 using Xamarin.Forms;
@@ -15,6 +16,7 @@ namespace NorviRia.ViewModels
             get => _videoUrl;
             set
             {
+                // Shell may apply the same query more than once; the video is loaded once.
                 if (_videoUrl == value)
                 {
                     return;
@@ -33,17 +35,19 @@ namespace NorviRia.ViewModels
         {
             var progressPage = new ProgressPage();
             await Shell.Current.Navigation.PushModalAsync(progressPage);
+            MemoryStream videoStream;
             try
             {
-                var videoStream = await CourseHandler.DownloadVideo(videoUrl, progressPage.UpdateProgress);
-                progressPage.Hide();
-                await Shell.Current.Navigation.PushAsync(new VideoPlayerPage(Title, videoStream));
+                videoStream = await CourseHandler.DownloadVideo(videoUrl, progressPage.UpdateProgress);
             }
             catch (Exception)
             {
                 await progressPage.ShowAlertAsync("دانلود ویدیو ممکن نشد دوباره اقدام کنید");
                 progressPage.Hide();
+                return;
             }
+            progressPage.Hide();
+            await Shell.Current.Navigation.PushAsync(new VideoPlayerPage(Title, videoStream));
         }
     }
 }
