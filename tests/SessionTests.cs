@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using NorviRia.Droid;
 using NorviRia.Models;
 using NorviRia.ViewModels;
 using NorviRia.Views;
@@ -75,6 +76,21 @@ namespace NorviRia.Tests
             {
                 DeviceDisplay.MainDisplayInfo = new DisplayInfo(1080, 2340, 2.75);
             }
+        }
+
+        [Fact]
+        public void ClosedPlayer_ReleasesItsViewFromRendererAndDisplayEvent()
+        {
+            Launch();
+            var renderer = new VideoPlayerContainerRenderer(Android.Content.Context.Activities.Single());
+            renderer.SetElement(new VideoPlayerContainer());
+            renderer.Dispose();
+            Assert.Null(renderer.Element);
+
+            var closed = new Func<WeakReference>(() => new WeakReference(new VideoPlayerContainer()))();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.False(closed.IsAlive);
         }
     }
 }

@@ -1,5 +1,6 @@
 using MediaManager;
 using MediaManager.Forms;
+using System;
 using System.IO;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -22,9 +23,22 @@ namespace NorviRia.Views
         {
             InitializeComponent();
             AdjustVideoSize();
-            // Recomputes the size on rotation or display change. The handler is never removed, so
-            // the static event keeps this view alive.
-            DeviceDisplay.MainDisplayInfoChanged += OnMainDisplayInfoChanged;
+            // Recomputes the size on rotation or display change. The static event holds this view
+            // only weakly, so a closed page's view can be collected; its handler then unhooks itself.
+            var view = new WeakReference<VideoPlayerContainer>(this);
+            EventHandler<DisplayInfoChangedEventArgs> handler = null;
+            handler = (sender, e) =>
+            {
+                if (view.TryGetTarget(out var container))
+                {
+                    container.OnMainDisplayInfoChanged(sender, e);
+                }
+                else
+                {
+                    DeviceDisplay.MainDisplayInfoChanged -= handler;
+                }
+            };
+            DeviceDisplay.MainDisplayInfoChanged += handler;
         }
 
         private static void OnVideoStreamChanged(BindableObject bindable, object oldValue, object newValue)

@@ -126,6 +126,8 @@ namespace NorviRia.Droid
 
                 await CleanupTempFile();
             }
+
+            base.Dispose(disposing);
         }
     }
 }

@@ -138,6 +138,16 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         protected void SetNativeControl(TNativeView control) => Control = control;
+
+        /// <summary>Releases the native control and the element, as the platform's renderer does.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Control = null;
+                Element = null;
+            }
+        }
     }
 
     /// <summary>
