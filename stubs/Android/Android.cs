@@ -1,4 +1,4 @@
-// Stand-in for the Android device and Mono.Android: only the types and members that 002_NorviRiaDroid
+// Stand-in for the Android device and Mono.Android: only the types and members that NorviRia.Droid
 // uses. Activities and services run in this process; what the device shows is written to the console.
 using System;
 using System.Collections.Generic;
