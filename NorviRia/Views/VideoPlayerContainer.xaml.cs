@@ -76,9 +76,9 @@ namespace NorviRia.Views
             var displayInfo = DeviceDisplay.MainDisplayInfo;
             var screenWidth = displayInfo.Width / displayInfo.Density;
             var screenHeight = displayInfo.Height / displayInfo.Density;
-            double aspectWidt = 1280.0;
+            double aspectWidth = 1280.0;
             double aspectHeight = 720.0;
-            double aspectRatio = aspectWidt / aspectHeight;
+            double aspectRatio = aspectWidth / aspectHeight;
 
             double videoWidth, videoHeight;
 
