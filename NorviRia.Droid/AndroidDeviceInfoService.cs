@@ -12,8 +12,7 @@ namespace NorviRia.Droid
         public string GetUniqueIdentifier()
         {
             // Android ID persists across app restarts, giving callers a stable per-device key.
-            string identifier = Settings.Secure.GetString(Application.Context.ContentResolver, Settings.Secure.AndroidId);
-            return identifier;
+            return Settings.Secure.GetString(Application.Context.ContentResolver, Settings.Secure.AndroidId);
         }
     }
 }

@@ -77,7 +77,7 @@ namespace NorviRia.Droid
 
                     _videoView.Completion += VideoView_Completion;
                 }
-                catch (Exception _)
+                catch (Exception)
                 {
                     ShowMessage.WarningMessage(Context, "خطا در پخش دوباره امتحان کنید");
                 }
@@ -104,7 +104,7 @@ namespace NorviRia.Droid
                 {
                     File.Delete(tempFilePath);
                 }
-                catch (Exception _)
+                catch (Exception)
                 {
                     ShowMessage.WarningMessage(Context, "خطا در پخش دوباره امتحان کنید");
                 }
